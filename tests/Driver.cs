@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -123,6 +124,20 @@ namespace Constant_Through_the_Ages.Tests
         public T Get<T>(string field)
         {
             return (T)typeof(Game1).GetField(field, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(this.Game);
+        }
+
+        /// <summary>
+        /// The preferences' 18 values in the order SavePreferences writes them.
+        /// </summary>
+        public string[] Values()
+        {
+            Preferences p = this.Game.preferences;
+            return new object[]
+            {
+                p.PlayerType, p.ErasPercent[0], p.ErasPercent[1], p.ErasPercent[2], p.TotalEnemies, p.EnemiesAtOnce,
+                p.PlayerAccuracy, p.PlayerFiringSpeed, p.PlayerHealth, p.PlayerSpeed, p.AncientSpeed, p.ModernSpeed,
+                p.FutureSpeed, p.AncientHealth, p.ModernHealth, p.FutureHealth, p.EnemyAccuracy, p.BodyDuration
+            }.Select(v => v.ToString()).ToArray();
         }
 
         /// <summary>
