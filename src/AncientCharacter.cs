@@ -231,7 +231,7 @@ namespace Constant_Through_the_Ages
             }
             else if (!isAI && health <= 0)
             {
-                if (health <= -50)
+                if (health > -50)
                 {
                     action = Action.dying;
                     walking = false;
@@ -347,7 +347,7 @@ namespace Constant_Through_the_Ages
                 {
                     // Enemies wait BodyDuration plus 30 frames: 30 for the falling frame and the
                     // rest as a lying corpse.
-                    if (health <= -50)
+                    if (health > -50)
                     {
                         action = Action.dying;
                         walking = false;
@@ -475,22 +475,21 @@ namespace Constant_Through_the_Ages
                 if (mainGame.characterList[mainGame.playerIndex].characterType == CharacterType.ancient)
                 {
                     AncientCharacter player = mainGame.characterList[mainGame.playerIndex] as AncientCharacter;
-                    // The tip offset is added to the player's location, not this enemy's, so the
-                    // distance is always 20 and the 100-pixel check always passes once the swing
-                    // frame is reached.
-                    swordTipMovement += player.location;
+                    // The tip is 20 pixels ahead of this enemy, and the swing lands only if the
+                    // player is within 100 pixels of it.
+                    swordTipMovement += location;
                     distanceToPlayer = Vector2.Distance(swordTipMovement, player.location);
                 }
                 else if (mainGame.characterList[mainGame.playerIndex].characterType == CharacterType.modern)
                 {
                     ModernCharacter player = mainGame.characterList[mainGame.playerIndex] as ModernCharacter;
-                    swordTipMovement += player.location;
+                    swordTipMovement += location;
                     distanceToPlayer = Vector2.Distance(swordTipMovement, player.location);
                 }
                 else if (mainGame.characterList[mainGame.playerIndex].characterType == CharacterType.future)
                 {
                     FutureCharacter player = mainGame.characterList[mainGame.playerIndex] as FutureCharacter;
-                    swordTipMovement += player.location;
+                    swordTipMovement += location;
                     distanceToPlayer = Vector2.Distance(swordTipMovement, player.location);
                 }
 

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -141,10 +142,11 @@ namespace Constant_Through_the_Ages.Tests
         }
 
         /// <summary>
-        /// Releases every key and button and disposes the game.
+        /// Releases every key and button, stops the music and disposes the game.
         /// </summary>
         public void Dispose()
         {
+            MediaPlayer.Stop();
             this.Hold();
             this.Button(1, false);
             this.Button(3, false);
