@@ -128,6 +128,14 @@ namespace Constant_Through_the_Ages.Tests
         }
 
         /// <summary>
+        /// The name of the screen the game is on.
+        /// </summary>
+        public string State()
+        {
+            return this.Get<object>("gameState").ToString();
+        }
+
+        /// <summary>
         /// The preferences' 18 values in the order SavePreferences writes them.
         /// </summary>
         public string[] Values()

@@ -16,11 +16,6 @@ namespace Constant_Through_the_Ages.Tests
     /// </summary>
     public class RoundTests
     {
-        private static string State(Driver d)
-        {
-            return d.Get<object>("gameState").ToString();
-        }
-
         /// <summary>
         /// Leaves the prompt, sets the preferences as the options screen does and presses P.
         /// </summary>
@@ -39,22 +34,15 @@ namespace Constant_Through_the_Ages.Tests
             return d;
         }
 
+        /// <summary>
+        /// Adds an enemy of this era at this point, as a spawn does off screen.
+        /// </summary>
         private static T Enemy<T>(Driver d, float x, float y) where T : ICharacter
         {
             T enemy = (T)Activator.CreateInstance(typeof(T), d.Game, true);
             typeof(T).GetField("location").SetValue(enemy, new Vector2(x, y));
             d.Game.characterList.Add(enemy);
             return enemy;
-        }
-
-        private static int Health(ICharacter character)
-        {
-            return (int)character.GetType().GetField("health").GetValue(character);
-        }
-
-        private static Vector2 Location(ICharacter character)
-        {
-            return (Vector2)character.GetType().GetField("location").GetValue(character);
         }
 
         private static List<ICharacter> Enemies(Driver d)
@@ -83,7 +71,7 @@ namespace Constant_Through_the_Ages.Tests
 
                 HashSet<ICharacter> spawned = new HashSet<ICharacter>();
                 int frames = 0;
-                while (State(d) == "gameplay" && frames++ < 1000)
+                while (d.State() == "gameplay" && frames++ < 1000)
                 {
                     Assert.True(Enemies(d).Count <= 2);
                     foreach (AncientCharacter enemy in Enemies(d))
@@ -98,12 +86,12 @@ namespace Constant_Through_the_Ages.Tests
                     d.Frames(1);
                 }
 
-                Assert.Equal("menu", State(d));
+                Assert.Equal("menu", d.State());
                 Assert.Equal(3, spawned.Count);
 
                 d.Tap(Keys.P);
                 d.Tap(Keys.Back);
-                Assert.Equal("menu", State(d));
+                Assert.Equal("menu", d.State());
             }
         }
 

@@ -13,11 +13,6 @@ namespace Constant_Through_the_Ages.Tests
         private static readonly string[] Defaults =
             { "modern", "40", "40", "20", "200", "20", "20", "15", "100", "1", "1", "1", "1", "1", "1", "1", "50", "60" };
 
-        private static string State(Driver d)
-        {
-            return d.Get<object>("gameState").ToString();
-        }
-
         private static void Select(Driver d, int option)
         {
             while (d.Get<int>("optionSelected") != option)
@@ -120,7 +115,7 @@ namespace Constant_Through_the_Ages.Tests
 
                 d.Tap(Keys.Enter);
                 d.Tap(Keys.Back);
-                Assert.Equal("options", State(d));
+                Assert.Equal("options", d.State());
                 Assert.True(d.Get<bool>("error"));
 
                 // -10, 90 and 20 sum to 100, but a percent is negative.
@@ -134,18 +129,18 @@ namespace Constant_Through_the_Ages.Tests
                 d.Tap(Keys.X, Keys.Space);
                 Assert.Equal(new[] { -10, 90, 20 }, d.Game.preferences.ErasPercent);
                 d.Tap(Keys.Back);
-                Assert.Equal("options", State(d));
+                Assert.Equal("options", d.State());
 
                 d.Tap(Keys.R);
                 Select(d, 7);
                 d.Tap(Keys.Enter);
                 Assert.Equal(0, d.Game.preferences.PlayerSpeed);
                 d.Tap(Keys.Back);
-                Assert.Equal("options", State(d));
+                Assert.Equal("options", d.State());
 
                 d.Tap(Keys.Space);
                 d.Tap(Keys.Back);
-                Assert.Equal("menu", State(d));
+                Assert.Equal("menu", d.State());
                 Assert.False(d.Get<bool>("error"));
             }
         }
@@ -196,7 +191,7 @@ namespace Constant_Through_the_Ages.Tests
                 Assert.Equal("none", d.Get<object>("typing").ToString());
                 d.Tap(Keys.O);
 
-                Assert.Equal("menu", State(d));
+                Assert.Equal("menu", d.State());
                 Assert.Equal(values, File.ReadAllLines(dir + "/saves/Mine.txt"));
                 Assert.Equal(new[] { "Mine" }, File.ReadAllLines(dir + "/saves/SavedFiles.txt"));
 
@@ -228,12 +223,12 @@ namespace Constant_Through_the_Ages.Tests
                 d.Tap(Keys.S);
                 d.Tap(Keys.Enter);
                 d.Type("oooooooooooooooooooooooooooooooooooooooooooooo");
-                Assert.Equal("save", State(d));
+                Assert.Equal("save", d.State());
                 Assert.Equal(("Title" + new string('o', 35)), d.Get<string>("fileName"));
 
                 d.Tap(Keys.Enter);
                 d.Tap(Keys.O);
-                Assert.Equal("save", State(d));
+                Assert.Equal("save", d.State());
                 Assert.Equal(dir + "o", d.Game.filePath);
                 Assert.Empty(Directory.GetFiles(dir));
 
@@ -241,7 +236,7 @@ namespace Constant_Through_the_Ages.Tests
                 d.Tap(Keys.Enter);
                 d.Game.preferences.savedFiles.AddRange(new[] { "1", "2", "3", "4", "5", "6", "7", "8" });
                 d.Tap(Keys.O);
-                Assert.Equal("save", State(d));
+                Assert.Equal("save", d.State());
                 Assert.Empty(Directory.GetFiles(dir));
             }
         }
@@ -266,7 +261,7 @@ namespace Constant_Through_the_Ages.Tests
                 Assert.Equal("b", d.Get<string>("fileName"));
                 d.Tap(Keys.Enter);
 
-                Assert.Equal("menu", State(d));
+                Assert.Equal("menu", d.State());
                 Assert.Equal(new[] { "modern", "0", "0", "100", "12", "4", "5", "6", "70", "2", "3", "4", "5", "6", "7", "8", "9", "10" }, d.Values());
                 Assert.Equal(12, d.Get<int>("totalEnemies"));
 
@@ -330,7 +325,7 @@ namespace Constant_Through_the_Ages.Tests
                     }
 
                     d.Tap(Keys.Enter);
-                    Assert.Equal("menu", State(d));
+                    Assert.Equal("menu", d.State());
                     Assert.Equal(preset.Value, d.Values());
                     d.Tap(Keys.L);
                 }

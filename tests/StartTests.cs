@@ -30,7 +30,7 @@ namespace Constant_Through_the_Ages.Tests
                 d.Tap(Keys.Enter);
 
                 Assert.Equal(new List<string> { "alpha", "beta" }, d.Game.preferences.savedFiles);
-                Assert.Equal("menu", d.Get<object>("gameState").ToString());
+                Assert.Equal("menu", d.State());
             }
 
             using (Driver d = new Driver())
@@ -38,7 +38,7 @@ namespace Constant_Through_the_Ages.Tests
                 d.Tap(Keys.Tab);
 
                 Assert.Empty(d.Game.preferences.savedFiles);
-                Assert.Equal("menu", d.Get<object>("gameState").ToString());
+                Assert.Equal("menu", d.State());
             }
         }
 
@@ -52,9 +52,9 @@ namespace Constant_Through_the_Ages.Tests
                 foreach (KeyValuePair<Keys, string> screen in new Dictionary<Keys, string> { { Keys.S, "save" }, { Keys.L, "load" }, { Keys.O, "options" } })
                 {
                     d.Tap(screen.Key);
-                    Assert.Equal(screen.Value, d.Get<object>("gameState").ToString());
+                    Assert.Equal(screen.Value, d.State());
                     d.Tap(Keys.Back);
-                    Assert.Equal("menu", d.Get<object>("gameState").ToString());
+                    Assert.Equal("menu", d.State());
                 }
 
                 // Option 0 turns the default modern player into a future one.
@@ -63,7 +63,7 @@ namespace Constant_Through_the_Ages.Tests
                 d.Tap(Keys.Back);
                 d.Tap(Keys.P);
 
-                Assert.Equal("gameplay", d.Get<object>("gameState").ToString());
+                Assert.Equal("gameplay", d.State());
                 ICharacter player = Assert.Single(d.Game.characterList);
                 Assert.IsType<FutureCharacter>(player);
                 Assert.False(player.isAI);
