@@ -98,7 +98,7 @@ namespace Constant_Through_the_Ages
                     currentFrame = 0;
                     action = Action.stand;
                 }
-                else if ((Keyboard.GetState().IsKeyUp(Keys.S) && Keyboard.GetState().IsKeyDown(Keys.Q)))
+                else if (!isAI && (Keyboard.GetState().IsKeyUp(Keys.S) && Keyboard.GetState().IsKeyDown(Keys.Q)))
                 {
                     Move(Direction.forward, 1);
                 }
@@ -580,6 +580,9 @@ namespace Constant_Through_the_Ages
                 rotationDifference = enemyRotationDegrees - playerRotationDegrees;
             else if (enemyRotationDegrees < playerRotationDegrees)
                 rotationDifference = playerRotationDegrees - enemyRotationDegrees;
+            // A gap of more than half a turn is measured the short way round, across 0/360.
+            if (rotationDifference > 180)
+                rotationDifference = 360 - rotationDifference;
 
             bool facingOpposite = true;
             if (rotationDifference < 90)

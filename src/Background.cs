@@ -43,13 +43,13 @@ namespace Constant_Through_the_Ages
             {
                 int xOffset = 0, yOffset = 0;
                 grassLocations[i] -= game.playerMovement;
-                // A tile that leaves the 3x3 span jumps two tile widths to the other side, e.g.
-                // with width 256 an X of -260 becomes 252. A single step only corrects drift of up
+                // A tile that leaves the 3x3 span jumps three tile widths to the other side, e.g.
+                // with width 256 an X of -260 becomes 508. A single step only corrects drift of up
                 // to one tile per frame.
-                if (grassLocations[i].X < -grassImage.Width) xOffset += grassImage.Width * 2;
-                if (grassLocations[i].X > grassImage.Width) xOffset -= grassImage.Width * 2;
-                if (grassLocations[i].Y > grassImage.Height) yOffset -= grassImage.Height * 2;
-                if (grassLocations[i].Y < -grassImage.Height) yOffset += grassImage.Height * 2;
+                if (grassLocations[i].X < -grassImage.Width) xOffset += grassImage.Width * 3;
+                if (grassLocations[i].X > grassImage.Width * 2) xOffset -= grassImage.Width * 3;
+                if (grassLocations[i].Y > grassImage.Height * 2) yOffset -= grassImage.Height * 3;
+                if (grassLocations[i].Y < -grassImage.Height) yOffset += grassImage.Height * 3;
                 Vector2 checkVectorOver = new Vector2(xOffset, yOffset);
                 grassLocations[i] += checkVectorOver;
 

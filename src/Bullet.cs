@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
@@ -25,6 +26,7 @@ namespace Constant_Through_the_Ages
 
         //For Aimed shot 
         int peopleHit = 0;
+        List<ICharacter> charactersHit = new List<ICharacter>();
 
         public Bullet(Game1 game, Vector2 Location, float Rotation, bool shotByPlayer, int accuracy, bool aimed)
         {
@@ -46,7 +48,7 @@ namespace Constant_Through_the_Ages
             //Accuracy
             Random random = new Random();
             // Random spread. With accuracy 20, randomNumber is 0..19, so the offset is -10..+9
-            // degrees. A lower value means a tighter cone, and accuracy must be above zero for
+            // degrees. A lower value means a tighter cone, and accuracy must not be negative for
             // Next.
             int randomNumber = random.Next(accuracy);
             velocity = new Vector2(0, 0);
@@ -124,8 +126,11 @@ namespace Constant_Through_the_Ages
 
                         distance = Vector2.Distance(location, characterLocation);
 
-                        if (distance < 30)     //Inside the circle of any bot/player
+                        // A character this shot has already reached is passed over, so an
+                        // aimed shot hits each enemy it flies through once.
+                        if (distance < 30 && !charactersHit.Contains(game.characterList[i]))     //Inside the circle of any bot/player
                         {
+                            charactersHit.Add(game.characterList[i]);
                             if (game.characterList[i].characterType == CharacterType.ancient)
                             {
                                 AncientCharacter ancient = game.characterList[i] as AncientCharacter;
@@ -146,8 +151,8 @@ namespace Constant_Through_the_Ages
                                         ancient.shieldDurability -= 1; //Take some durability from the shield
 
                                     // A blocked hit does not add to peopleHit, so an aimed shot
-                                    // keeps flying through blockers. It is removed only after its
-                                    // 11th damaging hit, since the test is > 10.
+                                    // keeps flying through blockers. It is removed only after the
+                                    // 11th enemy it damages, since the test is > 10.
                                     if (aimedShot == false || peopleHit > 10)  //A normal shot stops at the first hit; the Aimed Shot can hit a maximum of about 10 enemies
                                         removeBullet = true;
                                     // Stops at one character per frame, so an aimed shot

@@ -732,6 +732,9 @@ namespace Constant_Through_the_Ages
             else
                 if (enemyRotation < currentRotation)
                     difference = currentRotation - enemyRotation;
+            // A gap of more than half a turn is measured the short way round, across 0/360.
+            if (difference > 180)
+                difference = 360 - difference;
 
             bool facesOppositeDirection = true;
             if (difference < 90)

@@ -265,7 +265,10 @@ namespace Constant_Through_the_Ages
         /// </summary>
         protected override void LoadContent()
         {
-            this.spriteBatch = new SpriteBatch(this.GraphicsDevice);
+            // Initialize, and with it this method, runs again for every round, so the first batch
+            // is kept.
+            if (this.spriteBatch == null)
+                this.spriteBatch = new SpriteBatch(this.GraphicsDevice);
         }
 
         /// <summary>
@@ -282,9 +285,9 @@ namespace Constant_Through_the_Ages
         protected override void Update(GameTime gameTime)
         {
             // Q quits only from the menu because on other screens it is a typed letter. gameState
-            // starts as menu, so Q also quits from the first-run path prompt.
+            // starts as menu, so firstTime keeps Q a letter on the first-run path prompt.
             if (GamePad.GetState(PlayerIndex.One).Buttons.Back == ButtonState.Pressed
-                        || (Keyboard.GetState().IsKeyDown(Keys.Q) && this.gameState == GameState.menu))
+                        || (Keyboard.GetState().IsKeyDown(Keys.Q) && this.gameState == GameState.menu && !this.firstTime))
             {
                 this.Exit();
             }
@@ -562,8 +565,8 @@ namespace Constant_Through_the_Ages
                         if (Keyboard.GetState().IsKeyDown(Keys.Back))
                         {
                             // Leaving requires the three era percents to be non-negative and to
-                            // sum to exactly 100, and the listed values to be above zero.
-                            // EnemiesAtOnce, firing speed, the two accuracies and BodyDuration are
+                            // sum to exactly 100, the listed values to be above zero and the two
+                            // accuracies not to be negative. Firing speed and BodyDuration are
                             // not checked here. On failure the screen stays open and shows the
                             // error text.
                             if (this.preferences.ErasPercent[0] >= 0
@@ -573,6 +576,9 @@ namespace Constant_Through_the_Ages
                             && this.preferences.PlayerHealth > 0
                             && this.preferences.PlayerSpeed > 0
                             && this.preferences.TotalEnemies > 0
+                            && this.preferences.EnemiesAtOnce > 0
+                            && this.preferences.PlayerAccuracy >= 0
+                            && this.preferences.EnemyAccuracy >= 0
                             && this.preferences.AncientHealth > 0
                             && this.preferences.ModernHealth > 0
                             && this.preferences.FutureHealth > 0

@@ -284,7 +284,7 @@ namespace Constant_Through_the_Ages
                     {
                         action = Action.dying;
                         walking = false;
-                        wait = mainGame.preferences.BodyDuration;
+                        wait = mainGame.preferences.BodyDuration + 30;
                         health = -100;
                     }
                 }
@@ -297,8 +297,8 @@ namespace Constant_Through_the_Ages
                     {
                         action = Action.dying;
                         walking = false;
-                        // Computer soldiers stay in the falling frame 30 frames longer before
-                        // becoming a body.
+                        // As for the player, computer soldiers stay in the falling frame for 30
+                        // frames before becoming a body.
                         wait = mainGame.preferences.BodyDuration + 30;
                         health = -100;
                     }
@@ -488,6 +488,9 @@ namespace Constant_Through_the_Ages
                 distance = plyRot - rot;
             else if (plyRot < rot)
                 distance = rot - plyRot;
+            // A gap of more than half a turn is measured the short way round, across 0/360.
+            if (distance > 180)
+                distance = 360 - distance;
 
             bool facing = true;
             if (distance < 90)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -204,7 +205,7 @@ namespace Constant_Through_the_Ages.Tests
         [Fact]
         public void AimedShotGoesThroughElevenEnemies()
         {
-            using (Driver d = Round(CharacterType.modern))
+            using (Driver d = Round(CharacterType.modern, p => p.ModernHealth = 4))
             {
                 ModernCharacter player = (ModernCharacter)d.Game.characterList[0];
                 List<ModernCharacter> row = new List<ModernCharacter>();
@@ -219,9 +220,10 @@ namespace Constant_Through_the_Ages.Tests
                 d.Button(1, true);
                 d.Frames(60);
 
+                // Each enemy the shot passes through is hit once.
                 Assert.Empty(player.bulletList);
-                Assert.All(row.Take(11), e => Assert.True(e.health <= 0));
-                Assert.Equal(5, row[11].health);
+                Assert.All(row.Take(11), e => Assert.Equal(10, e.health));
+                Assert.Equal(20, row[11].health);
             }
         }
 
@@ -239,6 +241,9 @@ namespace Constant_Through_the_Ages.Tests
                 d.Hold(Keys.W);
                 d.Frames(85);
                 Assert.Equal(85, player.speed);
+
+                // The grass has scrolled under the player in three columns of tiles.
+                Assert.Equal(3, d.Get<Background>("background").grassLocations.Select(g => Math.Round(g.X)).Distinct().Count());
 
                 // Below 90 a button starts no swing.
                 d.Button(3, true);
@@ -288,14 +293,18 @@ namespace Constant_Through_the_Ages.Tests
             using (Driver d = Round(CharacterType.ancient))
             {
                 AncientCharacter player = (AncientCharacter)d.Game.characterList[0];
-                d.Point(200, 375);
+                d.Point(700, 420);
                 d.Button(3, true);
-                Enemy<AncientCharacter>(d, 410, 375);
+                AncientCharacter enemy = Enemy<AncientCharacter>(d, 490, 375);
+
+                // Q lunges only the player's own swing.
+                d.Hold(Keys.Q);
                 d.Frames(20);
                 Assert.Equal(100, player.health);
+                Assert.Equal(new Vector2(490, 375), enemy.location);
 
                 // Blocking while facing away does not protect.
-                d.Point(700, 375);
+                d.Point(200, 375);
                 d.Frames(31);
                 Assert.Equal(99, player.health);
             }
@@ -334,7 +343,7 @@ namespace Constant_Through_the_Ages.Tests
         }
 
         [Fact]
-        public void FutureEnemyChargeTakesOne()
+        public void FutureEnemyChargeTakesOneUnlessBlocked()
         {
             using (Driver d = Round(CharacterType.modern, p => p.TotalEnemies = 0))
             {
@@ -348,6 +357,20 @@ namespace Constant_Through_the_Ages.Tests
                 }
 
                 Assert.Equal(99, player.health);
+            }
+
+            using (Driver d = Round(CharacterType.ancient, p => p.TotalEnemies = 0))
+            {
+                // Blocking toward a charge that comes in just below the right stops it.
+                AncientCharacter player = (AncientCharacter)d.Game.characterList[0];
+                d.Point(700, 400);
+                d.Button(3, true);
+                FutureCharacter enemy = Enemy<FutureCharacter>(d, 598, 401);
+                typeof(FutureCharacter).GetField("waitFourth", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(enemy, 0);
+
+                d.Frames(60);
+                Assert.Equal(-50, typeof(FutureCharacter).GetField("waitFourth", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(enemy));
+                Assert.Equal(100, player.health);
             }
         }
 

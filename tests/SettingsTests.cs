@@ -139,6 +139,15 @@ namespace Constant_Through_the_Ages.Tests
                 Assert.Equal("options", d.State());
 
                 d.Tap(Keys.Space);
+
+                // A shot cannot take a negative accuracy.
+                Select(d, 9);
+                d.Tap(Keys.X, Keys.Enter);
+                Assert.Equal(-30, d.Game.preferences.PlayerAccuracy);
+                d.Tap(Keys.Back);
+                Assert.Equal("options", d.State());
+
+                d.Tap(Keys.X, Keys.Space);
                 d.Tap(Keys.Back);
                 Assert.Equal("menu", d.State());
                 Assert.False(d.Get<bool>("error"));
