@@ -366,10 +366,11 @@ namespace Constant_Through_the_Ages.Tests
                 d.Point(700, 400);
                 d.Button(3, true);
                 FutureCharacter enemy = Enemy<FutureCharacter>(d, 598, 401);
-                typeof(FutureCharacter).GetField("waitFourth", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(enemy, 0);
+                FieldInfo waitFourth = typeof(FutureCharacter).GetField("waitFourth", BindingFlags.NonPublic | BindingFlags.Instance);
+                waitFourth.SetValue(enemy, 0);
 
                 d.Frames(60);
-                Assert.Equal(-50, typeof(FutureCharacter).GetField("waitFourth", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(enemy));
+                Assert.Equal(-50, waitFourth.GetValue(enemy));
                 Assert.Equal(100, player.health);
             }
         }
