@@ -45,7 +45,7 @@ namespace Constant_Through_the_Ages
                 else if (characters[i].characterType == CharacterType.future)
                 {
                         FutureCharacter c = characters[i] as FutureCharacter;
-                        if (c.health <= 0) DrawFuture(c); ;
+                        if (c.health <= 0) DrawFuture(c);
                 }
             }
             for (int i = 0; i < characters.Count(); i++)
@@ -120,17 +120,17 @@ namespace Constant_Through_the_Ages
             spriteBatch.Begin();
             if (character.walking)
             {
-                Vector2 FakewalkingImageSupport = new Vector2(0, 0);
+                Vector2 legsOffset = new Vector2(0, 0);
                 // While blocking, the legs shift 8 pixels back along the facing direction, e.g.
                 // rotation 0 moves them 8 pixels left.
                 if (character.action == Action.block)
                 {
-                    FakewalkingImageSupport.X = (float)(8 * Math.Cos(character.rotation));
-                    FakewalkingImageSupport.Y = (float)(8 * Math.Sin(character.rotation));
+                    legsOffset.X = (float)(8 * Math.Cos(character.rotation));
+                    legsOffset.Y = (float)(8 * Math.Sin(character.rotation));
                 }
                 // The extra 90 degrees turns the sprite art to line up with the fighter's
                 // rotation; the origin is the frame centre so the sprite rotates about location.
-                spriteBatch.Draw(character.characterAtlas, new Rectangle((int)character.location.X - (int)FakewalkingImageSupport.X, (int)character.location.Y - (int)FakewalkingImageSupport.Y, Frame(character.characterAtlas, character.additionalFrame, 3).Width, Frame(character.characterAtlas, character.additionalFrame, 3).Height), Frame(character.characterAtlas, character.additionalFrame, 3), Color.White, character.rotation + MathHelper.ToRadians(90), new Vector2(Frame(character.characterAtlas, character.additionalFrame, 3).Width / 2, Frame(character.characterAtlas, character.additionalFrame, 3).Height / 2), SpriteEffects.None, 1);
+                spriteBatch.Draw(character.characterAtlas, new Rectangle((int)character.location.X - (int)legsOffset.X, (int)character.location.Y - (int)legsOffset.Y, Frame(character.characterAtlas, character.additionalFrame, 3).Width, Frame(character.characterAtlas, character.additionalFrame, 3).Height), Frame(character.characterAtlas, character.additionalFrame, 3), Color.White, character.rotation + MathHelper.ToRadians(90), new Vector2(Frame(character.characterAtlas, character.additionalFrame, 3).Width / 2, Frame(character.characterAtlas, character.additionalFrame, 3).Height / 2), SpriteEffects.None, 1);
             }
             spriteBatch.Draw(character.characterAtlas, new Rectangle((int)character.location.X, (int)character.location.Y, Frame(character.characterAtlas, character.currentFrame, 3).Width, Frame(character.characterAtlas, character.currentFrame, 3).Height), Frame(character.characterAtlas, character.currentFrame, 3), Color.White, character.rotation + MathHelper.ToRadians(90), new Vector2(Frame(character.characterAtlas, character.currentFrame, 3).Width / 2, Frame(character.characterAtlas, character.currentFrame, 3).Height / 2), character.spriteEffects, 1);
             spriteBatch.End();
@@ -158,21 +158,21 @@ namespace Constant_Through_the_Ages
             spriteBatch.Begin();
             if (character.moving)
             {
-                Vector2 FakewalkingImageSupport = new Vector2(0, 0);
+                Vector2 legsOffset = new Vector2(0, 0);
                 if (character.action == Action.block)
                 {
-                    FakewalkingImageSupport.X = (float)(8 * Math.Cos(character.rotation));
-                    FakewalkingImageSupport.Y = (float)(8 * Math.Sin(character.rotation));
+                    legsOffset.X = (float)(8 * Math.Cos(character.rotation));
+                    legsOffset.Y = (float)(8 * Math.Sin(character.rotation));
                 }
-                spriteBatch.Draw(character.characterAtlas, new Rectangle((int)character.location.X - (int)FakewalkingImageSupport.X, (int)character.location.Y - (int)FakewalkingImageSupport.Y, Frame(character.characterAtlas, character.additionalFrame, 3).Width, Frame(character.characterAtlas, character.additionalFrame, 3).Height), Frame(character.characterAtlas, character.additionalFrame, 3), Color.White, character.rotation + MathHelper.ToRadians(90), new Vector2(Frame(character.characterAtlas, character.additionalFrame, 3).Width / 2, Frame(character.characterAtlas, character.additionalFrame, 3).Height / 2), SpriteEffects.None, 1);
-                spriteBatch.Draw(character.characterAtlas, new Rectangle((int)character.location.X - (int)FakewalkingImageSupport.X, (int)character.location.Y - (int)FakewalkingImageSupport.Y, Frame(character.characterAtlas, character.finalFrame, 3).Width, Frame(character.characterAtlas, character.finalFrame, 3).Height), Frame(character.characterAtlas, character.finalFrame, 3), Color.White, character.rotation + MathHelper.ToRadians(90), new Vector2(Frame(character.characterAtlas, character.finalFrame, 3).Width / 2, Frame(character.characterAtlas, character.finalFrame, 3).Height / 2), SpriteEffects.None, 1);
-                spriteBatch.Draw(character.characterAtlas, new Rectangle((int)character.location.X - (int)FakewalkingImageSupport.X, (int)character.location.Y - (int)FakewalkingImageSupport.Y, Frame(character.characterAtlas, character.fumesFrame, 3).Width, Frame(character.characterAtlas, character.fumesFrame, 3).Height), Frame(character.characterAtlas, character.fumesFrame, 3), Color.White, character.rotation + MathHelper.ToRadians(90), new Vector2(Frame(character.characterAtlas, character.fumesFrame, 3).Width / 2, Frame(character.characterAtlas, character.fumesFrame, 3).Height / 2), SpriteEffects.None, 1);
+                spriteBatch.Draw(character.characterAtlas, new Rectangle((int)character.location.X - (int)legsOffset.X, (int)character.location.Y - (int)legsOffset.Y, Frame(character.characterAtlas, character.additionalFrame, 3).Width, Frame(character.characterAtlas, character.additionalFrame, 3).Height), Frame(character.characterAtlas, character.additionalFrame, 3), Color.White, character.rotation + MathHelper.ToRadians(90), new Vector2(Frame(character.characterAtlas, character.additionalFrame, 3).Width / 2, Frame(character.characterAtlas, character.additionalFrame, 3).Height / 2), SpriteEffects.None, 1);
+                spriteBatch.Draw(character.characterAtlas, new Rectangle((int)character.location.X - (int)legsOffset.X, (int)character.location.Y - (int)legsOffset.Y, Frame(character.characterAtlas, character.finalFrame, 3).Width, Frame(character.characterAtlas, character.finalFrame, 3).Height), Frame(character.characterAtlas, character.finalFrame, 3), Color.White, character.rotation + MathHelper.ToRadians(90), new Vector2(Frame(character.characterAtlas, character.finalFrame, 3).Width / 2, Frame(character.characterAtlas, character.finalFrame, 3).Height / 2), SpriteEffects.None, 1);
+                spriteBatch.Draw(character.characterAtlas, new Rectangle((int)character.location.X - (int)legsOffset.X, (int)character.location.Y - (int)legsOffset.Y, Frame(character.characterAtlas, character.fumesFrame, 3).Width, Frame(character.characterAtlas, character.fumesFrame, 3).Height), Frame(character.characterAtlas, character.fumesFrame, 3), Color.White, character.rotation + MathHelper.ToRadians(90), new Vector2(Frame(character.characterAtlas, character.fumesFrame, 3).Width / 2, Frame(character.characterAtlas, character.fumesFrame, 3).Height / 2), SpriteEffects.None, 1);
             }
             SpriteEffects se = character.spriteEffects;
             int multi = 1;
             // By default the body is nudged 2 pixels along the rotated axis.
-            Vector2 FakewalkingImageSupport2 = Vector2.Transform(new Vector2(0, -2), Matrix.CreateRotationZ(character.rotation + MathHelper.ToRadians(90)));
-            Vector2 FakewalkingImageSupport3 = new Vector2(0, 0);
+            Vector2 bodyOffset = Vector2.Transform(new Vector2(0, -2), Matrix.CreateRotationZ(character.rotation + MathHelper.ToRadians(90)));
+            Vector2 headOffset = new Vector2(0, 0);
             // Attack frames other than 5 are twice as wide, so the source and destination widths
             // are doubled to take two atlas cells side by side.
             if (character.action == Action.attack && character.currentFrame != 5)
@@ -182,13 +182,13 @@ namespace Constant_Through_the_Ages
                 // 127 pixels and the head 7 pixels to keep them aligned.
                 if(se == SpriteEffects.FlipHorizontally)
                 {
-                    FakewalkingImageSupport2 = Vector2.Transform(new Vector2(127, -2), Matrix.CreateRotationZ(character.rotation + MathHelper.ToRadians(90)));
-                    FakewalkingImageSupport3 = Vector2.Transform(new Vector2(-7, 0), Matrix.CreateRotationZ(character.rotation + MathHelper.ToRadians(90)));
+                    bodyOffset = Vector2.Transform(new Vector2(127, -2), Matrix.CreateRotationZ(character.rotation + MathHelper.ToRadians(90)));
+                    headOffset = Vector2.Transform(new Vector2(-7, 0), Matrix.CreateRotationZ(character.rotation + MathHelper.ToRadians(90)));
                 }
             }
             // During a transition the flip is dropped for both body and head.
             if (se == SpriteEffects.FlipHorizontally && character.transition) se = SpriteEffects.None;
-            spriteBatch.Draw(character.characterAtlas, new Rectangle((int)character.location.X - (int)FakewalkingImageSupport2.X, (int)character.location.Y - (int)FakewalkingImageSupport2.Y, Frame(character.characterAtlas, character.currentFrame, 3).Width * multi, Frame(character.characterAtlas, character.currentFrame, 3).Height), new Rectangle(Frame(character.characterAtlas, character.currentFrame, 3).X, Frame(character.characterAtlas, character.currentFrame, 3).Y, Frame(character.characterAtlas, character.currentFrame, 3).Width * multi, Frame(character.characterAtlas, character.currentFrame, 3).Height), Color.White, character.rotation + MathHelper.ToRadians(90), new Vector2(Frame(character.characterAtlas, character.currentFrame, 3).Width / 2, Frame(character.characterAtlas, character.currentFrame, 3).Height / 2), se, 1);
+            spriteBatch.Draw(character.characterAtlas, new Rectangle((int)character.location.X - (int)bodyOffset.X, (int)character.location.Y - (int)bodyOffset.Y, Frame(character.characterAtlas, character.currentFrame, 3).Width * multi, Frame(character.characterAtlas, character.currentFrame, 3).Height), new Rectangle(Frame(character.characterAtlas, character.currentFrame, 3).X, Frame(character.characterAtlas, character.currentFrame, 3).Y, Frame(character.characterAtlas, character.currentFrame, 3).Width * multi, Frame(character.characterAtlas, character.currentFrame, 3).Height), Color.White, character.rotation + MathHelper.ToRadians(90), new Vector2(Frame(character.characterAtlas, character.currentFrame, 3).Width / 2, Frame(character.characterAtlas, character.currentFrame, 3).Height / 2), se, 1);
             int headFrame = character.headFrame;
             float headRotation = character.rotation + MathHelper.ToRadians(90);
             Vector2 headLocation = character.location;
@@ -204,7 +204,7 @@ namespace Constant_Through_the_Ages
                     headFrame = 0;
                 }
             }
-            spriteBatch.Draw(character.characterAtlas, new Rectangle((int)headLocation.X - (int)FakewalkingImageSupport3.X, (int)headLocation.Y - (int)FakewalkingImageSupport3.Y, Frame(character.characterAtlas, headFrame, 3).Width, Frame(character.characterAtlas, headFrame, 3).Height), Frame(character.characterAtlas, headFrame, 3), Color.White * character.headVisibility, headRotation, new Vector2(Frame(character.characterAtlas, headFrame, 3).Width / 2, Frame(character.characterAtlas, headFrame, 3).Height / 2), se, 1);
+            spriteBatch.Draw(character.characterAtlas, new Rectangle((int)headLocation.X - (int)headOffset.X, (int)headLocation.Y - (int)headOffset.Y, Frame(character.characterAtlas, headFrame, 3).Width, Frame(character.characterAtlas, headFrame, 3).Height), Frame(character.characterAtlas, headFrame, 3), Color.White * character.headVisibility, headRotation, new Vector2(Frame(character.characterAtlas, headFrame, 3).Width / 2, Frame(character.characterAtlas, headFrame, 3).Height / 2), se, 1);
             spriteBatch.End();
         }
         
@@ -221,7 +221,7 @@ namespace Constant_Through_the_Ages
             //Choose the right part of your picture in the picture  
             int width = atlas.Width / Columns;
             int height = atlas.Height / Rows;
-            int row = (int)((float)frame / (float)Columns);
+            int row = frame / Columns;
             int column = frame % Columns;
 
             //Select the right part from the whole picture.
