@@ -50,8 +50,7 @@ namespace Constant_Through_the_Ages
                 if (grassLocations[i].X > grassImage.Width * 2) xOffset -= grassImage.Width * 3;
                 if (grassLocations[i].Y > grassImage.Height * 2) yOffset -= grassImage.Height * 3;
                 if (grassLocations[i].Y < -grassImage.Height) yOffset += grassImage.Height * 3;
-                Vector2 checkVectorOver = new Vector2(xOffset, yOffset);
-                grassLocations[i] += checkVectorOver;
+                grassLocations[i] += new Vector2(xOffset, yOffset);
 
             }
         }
