@@ -113,8 +113,7 @@ namespace Constant_Through_the_Ages
                     // A new Random is created on each refill. The next low point is drawn from
                     // 0.60 to 0.79, so each fade goes down to a different depth.
                     Random random = new Random();
-                    int temp = random.Next(60, 80);
-                    minVisibility = temp / 100f;
+                    minVisibility = random.Next(60, 80) / 100f;
                 }
             }
             //frames depending on the action
@@ -135,14 +134,7 @@ namespace Constant_Through_the_Ages
             // frame 4 with its fumes.
             if (action == Action.walk || action == Action.attack)
             {
-                bool temp = false;
-                for (int i = 0; i < 4; i++)
-                    if (speed >= 90)
-                    {
-                        temp = true;
-                        break;
-                    }
-                if (!temp)
+                if (speed < 90)
                 {
                     currentFrame = 2;
                     additionalFrame = 15;
@@ -184,8 +176,7 @@ namespace Constant_Through_the_Ages
                 // every 10 updates. Frame 16 is used whenever fumes should not show.
                 if (waitFifth <= 0)
                 {
-                    int number = 10 + mainGame.randomNumbers[1].Next(3);
-                    fumesFrame = number;
+                    fumesFrame = 10 + mainGame.randomNumbers[1].Next(3);
                     waitFifth = 10;
                 }
             }
@@ -350,18 +341,18 @@ namespace Constant_Through_the_Ages
                             // player can be any of the three eras.
                             if (mainGame.characterList[mainGame.playerIndex].characterType == CharacterType.ancient)
                             {
-                                AncientCharacter sender = mainGame.characterList[mainGame.playerIndex] as AncientCharacter;
-                                enemyLocation = sender.location;
+                                AncientCharacter player = mainGame.characterList[mainGame.playerIndex] as AncientCharacter;
+                                enemyLocation = player.location;
                             }
                             if (mainGame.characterList[mainGame.playerIndex].characterType == CharacterType.modern)
                             {
-                                ModernCharacter sender = mainGame.characterList[mainGame.playerIndex] as ModernCharacter;
-                                enemyLocation = sender.location;
+                                ModernCharacter player = mainGame.characterList[mainGame.playerIndex] as ModernCharacter;
+                                enemyLocation = player.location;
                             }
                             if (mainGame.characterList[mainGame.playerIndex].characterType == CharacterType.future)
                             {
-                                FutureCharacter sender = mainGame.characterList[mainGame.playerIndex] as FutureCharacter;
-                                enemyLocation = sender.location;
+                                FutureCharacter player = mainGame.characterList[mainGame.playerIndex] as FutureCharacter;
+                                enemyLocation = player.location;
                             }
 
                             locationCircled = enemyLocation;
@@ -387,20 +378,20 @@ namespace Constant_Through_the_Ages
 
                                 if (mainGame.characterList[mainGame.playerIndex].characterType == CharacterType.ancient)
                                 {
-                                    AncientCharacter sender = mainGame.characterList[mainGame.playerIndex] as AncientCharacter;
-                                    enemyLocation = sender.location;
+                                    AncientCharacter player = mainGame.characterList[mainGame.playerIndex] as AncientCharacter;
+                                    enemyLocation = player.location;
                                 }
                                 else
                                     if (mainGame.characterList[mainGame.playerIndex].characterType == CharacterType.modern)
                                     {
-                                        ModernCharacter sender = mainGame.characterList[mainGame.playerIndex] as ModernCharacter;
-                                        enemyLocation = sender.location;
+                                        ModernCharacter player = mainGame.characterList[mainGame.playerIndex] as ModernCharacter;
+                                        enemyLocation = player.location;
                                     }
                                     else
                                         if (mainGame.characterList[mainGame.playerIndex].characterType == CharacterType.future)
                                         {
-                                            FutureCharacter sender = mainGame.characterList[mainGame.playerIndex] as FutureCharacter;
-                                            enemyLocation = sender.location;
+                                            FutureCharacter player = mainGame.characterList[mainGame.playerIndex] as FutureCharacter;
+                                            enemyLocation = player.location;
                                         }
 
                                 distanceBetween = Vector2.Distance(location, enemyLocation);
@@ -422,20 +413,20 @@ namespace Constant_Through_the_Ages
 
                                     if (mainGame.characterList[mainGame.playerIndex].characterType == CharacterType.ancient)
                                     {
-                                        AncientCharacter sender = mainGame.characterList[mainGame.playerIndex] as AncientCharacter;
-                                        enemyLocation = sender.location;
+                                        AncientCharacter player = mainGame.characterList[mainGame.playerIndex] as AncientCharacter;
+                                        enemyLocation = player.location;
                                     }
                                     else
                                         if (mainGame.characterList[mainGame.playerIndex].characterType == CharacterType.modern)
                                         {
-                                            ModernCharacter sender = mainGame.characterList[mainGame.playerIndex] as ModernCharacter;
-                                            enemyLocation = sender.location;
+                                            ModernCharacter player = mainGame.characterList[mainGame.playerIndex] as ModernCharacter;
+                                            enemyLocation = player.location;
                                         }
                                         else
                                             if (mainGame.characterList[mainGame.playerIndex].characterType == CharacterType.future)
                                             {
-                                                FutureCharacter sender = mainGame.characterList[mainGame.playerIndex] as FutureCharacter;
-                                                enemyLocation = sender.location;
+                                                FutureCharacter player = mainGame.characterList[mainGame.playerIndex] as FutureCharacter;
+                                                enemyLocation = player.location;
                                             }
 
                                     distanceBetween = Vector2.Distance(location, enemyLocation);
@@ -525,7 +516,7 @@ namespace Constant_Through_the_Ages
         public void Move(Direction direction, float speed)
         {
             Vector2 direction2D = new Vector2(0f, 0f);
-            Vector2 vector = new Vector2(0f, 0f);
+            Vector2 movement = new Vector2(0f, 0f);
             float movementSpeed = 1f;
             if (!isAI)
                 movementSpeed = mainGame.preferences.PlayerSpeed;
@@ -533,13 +524,13 @@ namespace Constant_Through_the_Ages
                 movementSpeed = mainGame.preferences.FutureSpeed;
             if(direction == Direction.forward || direction == Direction.backward)
             {
-                direction2D.X = (float)(2.0 * Math.Cos((double)rotation) * (double)speed * movementSpeed);
-                direction2D.Y = (float)(2.0 * Math.Sin((double)rotation) * (double)speed * movementSpeed);
+                direction2D.X = (float)(2.0 * Math.Cos(rotation) * speed * movementSpeed);
+                direction2D.Y = (float)(2.0 * Math.Sin(rotation) * speed * movementSpeed);
             
                 if (direction == Direction.forward)
-                    vector = direction2D;
+                    movement = direction2D;
                 if (direction == Direction.backward)
-                    vector = -direction2D;
+                    movement = -direction2D;
             }
             if(direction == Direction.right || direction == Direction.left)
             {
@@ -547,25 +538,24 @@ namespace Constant_Through_the_Ages
                 // matching the 2.0 factor used for forward steps.
                 direction2D = Vector2.Transform(new Vector2(2, 0), Matrix.CreateRotationZ(rotation + MathHelper.ToRadians(90)));
                 if (direction == Direction.right)
-                    vector = direction2D * speed * movementSpeed;
+                    movement = direction2D * speed * movementSpeed;
                 if (direction == Direction.left)
-                    vector = -direction2D * speed * movementSpeed;
+                    movement = -direction2D * speed * movementSpeed;
             }
 
 
             this.speed++;
-            for (int i = 0; i < 4; i++)
-                if (this.speed > 100)
-                    this.speed = 100;
+            if (this.speed > 100)
+                this.speed = 100;
 
-            vector *= (this.speed / 100f);
+            movement *= (this.speed / 100f);
 
             // The player never changes its own location. The world scrolls by playerMovement
             // instead.
             if (!isAI)
-                mainGame.playerMovement += vector;
+                mainGame.playerMovement += movement;
             else
-                location += vector;
+                location += movement;
         }
 
         public void Attack()
@@ -706,14 +696,14 @@ namespace Constant_Through_the_Ages
 
             if (mainGame.characterList[mainGame.playerIndex].characterType == CharacterType.ancient)
             {
-                AncientCharacter sender = mainGame.characterList[mainGame.playerIndex] as AncientCharacter;
-                enemyRotation = MathHelper.ToDegrees(sender.rotation);
+                AncientCharacter player = mainGame.characterList[mainGame.playerIndex] as AncientCharacter;
+                enemyRotation = MathHelper.ToDegrees(player.rotation);
             }
             else
                 if (mainGame.characterList[mainGame.playerIndex].characterType == CharacterType.modern)
                 {
-                    ModernCharacter sender = mainGame.characterList[mainGame.playerIndex] as ModernCharacter;
-                    enemyRotation = MathHelper.ToDegrees(sender.rotation);
+                    ModernCharacter player = mainGame.characterList[mainGame.playerIndex] as ModernCharacter;
+                    enemyRotation = MathHelper.ToDegrees(player.rotation);
                 }
 
             //flipping
