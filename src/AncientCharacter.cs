@@ -152,10 +152,10 @@ namespace Constant_Through_the_Ages
                     // in three each) varies how bodies look.
                     if (wait == mainGame.preferences.BodyDuration)
                     {
-                        int g = mainGame.randomNumbers[0].Next(3);
-                        if (g == 0)
+                        int flip = mainGame.randomNumbers[0].Next(3);
+                        if (flip == 0)
                             spriteEffects = SpriteEffects.FlipHorizontally;
-                        else if (g == 1)
+                        else if (flip == 1)
                             spriteEffects = SpriteEffects.FlipVertically;
                     }
                     currentFrame = 8;
@@ -248,29 +248,29 @@ namespace Constant_Through_the_Ages
                 if (health > 0)
                 {
                     //locate player
-                    bool remotePlayer = false;
+                    bool playerDead = false;
                     if (mainGame.characterList[mainGame.playerIndex].characterType == CharacterType.ancient)
                     {
                         AncientCharacter player = mainGame.characterList[mainGame.playerIndex] as AncientCharacter;
                         if (player.health <= 0)
-                            remotePlayer = true;
+                            playerDead = true;
                     }
                     else if (mainGame.characterList[mainGame.playerIndex].characterType == CharacterType.modern)
                     {
                         ModernCharacter player = mainGame.characterList[mainGame.playerIndex] as ModernCharacter;
                         if (player.health <= 0)
-                            remotePlayer = true;
+                            playerDead = true;
                     }
                     else if (mainGame.characterList[mainGame.playerIndex].characterType == CharacterType.future)
                     {
                         FutureCharacter player = mainGame.characterList[mainGame.playerIndex] as FutureCharacter;
                         if (player.health <= 0)
-                            remotePlayer = true;
+                            playerDead = true;
                     }
                     
                     float diffX = mainGame.graphics.PreferredBackBufferWidth / 2 - location.X;
                     float diffY = mainGame.graphics.PreferredBackBufferHeight / 2 - location.Y;
-                    if (!remotePlayer)
+                    if (!playerDead)
                     {
                         
                         rotation = (float)Math.Atan2(diffY, diffX);
@@ -290,8 +290,7 @@ namespace Constant_Through_the_Ages
                             {
                                 if (shieldDurability > 0)
                                 {
-                                    int o = mainGame.randomNumbers[0].Next(45);
-                                    if (o == 3)
+                                    if (mainGame.randomNumbers[0].Next(45) == 3)
                                     {
                                         action = Action.block;
                                         currentFrame = 6;
@@ -306,8 +305,7 @@ namespace Constant_Through_the_Ages
                                 // per frame.
                                 if (action == Action.block)
                                 {
-                                    int u = mainGame.randomNumbers[0].Next(30);
-                                    if (u == 3)
+                                    if (mainGame.randomNumbers[0].Next(30) == 3)
                                         action = Action.stand;
                                 }
                             }
@@ -517,7 +515,7 @@ namespace Constant_Through_the_Ages
             }
         }
 
-        #region interface Ilementation
+        #region interface implementation
         public CharacterType characterType
         {
             get
@@ -548,38 +546,38 @@ namespace Constant_Through_the_Ages
         /// </summary>
         public bool FacingOppositeDirections()
         {
-            float playerRotationDegrees = MathHelper.ToDegrees(rotation);
-            float enemyRotationDegrees = 0;
+            float ownRotationDegrees = MathHelper.ToDegrees(rotation);
+            float playerRotationDegrees = 0;
             if (mainGame.characterList[mainGame.playerIndex].characterType == CharacterType.ancient)
             {
                 AncientCharacter player = mainGame.characterList[mainGame.playerIndex] as AncientCharacter;
-                enemyRotationDegrees = MathHelper.ToDegrees(player.rotation);
+                playerRotationDegrees = MathHelper.ToDegrees(player.rotation);
             }
             else if (mainGame.characterList[mainGame.playerIndex].characterType == CharacterType.modern)
             {
                 ModernCharacter player = mainGame.characterList[mainGame.playerIndex] as ModernCharacter;
-                enemyRotationDegrees = MathHelper.ToDegrees(player.rotation);
+                playerRotationDegrees = MathHelper.ToDegrees(player.rotation);
             }
             else if (mainGame.characterList[mainGame.playerIndex].characterType == CharacterType.future)
             {
                 FutureCharacter player = mainGame.characterList[mainGame.playerIndex] as FutureCharacter;
-                enemyRotationDegrees = MathHelper.ToDegrees(player.rotation);
+                playerRotationDegrees = MathHelper.ToDegrees(player.rotation);
             }
 
+            if (ownRotationDegrees < 0)
+                ownRotationDegrees = ((((ownRotationDegrees * (-1)) - 180) * (-1)) + 180);
             if (playerRotationDegrees < 0)
                 playerRotationDegrees = ((((playerRotationDegrees * (-1)) - 180) * (-1)) + 180);
-            if (enemyRotationDegrees < 0)
-                enemyRotationDegrees = ((((enemyRotationDegrees * (-1)) - 180) * (-1)) + 180);
 
-            playerRotationDegrees += 180;
-            if (playerRotationDegrees > 360)
-                playerRotationDegrees -= 360;
+            ownRotationDegrees += 180;
+            if (ownRotationDegrees > 360)
+                ownRotationDegrees -= 360;
 
             float rotationDifference = 0;
-            if (playerRotationDegrees < enemyRotationDegrees)
-                rotationDifference = enemyRotationDegrees - playerRotationDegrees;
-            else if (enemyRotationDegrees < playerRotationDegrees)
-                rotationDifference = playerRotationDegrees - enemyRotationDegrees;
+            if (ownRotationDegrees < playerRotationDegrees)
+                rotationDifference = playerRotationDegrees - ownRotationDegrees;
+            else if (playerRotationDegrees < ownRotationDegrees)
+                rotationDifference = ownRotationDegrees - playerRotationDegrees;
             // A gap of more than half a turn is measured the short way round, across 0/360.
             if (rotationDifference > 180)
                 rotationDifference = 360 - rotationDifference;
@@ -592,16 +590,16 @@ namespace Constant_Through_the_Ages
             // report at least 90 degrees of difference.
             if (facingOpposite)
             {
-                playerRotationDegrees = MathHelper.ToDegrees(rotation);
-                if (playerRotationDegrees < 0)
-                    playerRotationDegrees = ((((playerRotationDegrees * (-1)) - 180) * (-1)) + 180);
+                ownRotationDegrees = MathHelper.ToDegrees(rotation);
+                if (ownRotationDegrees < 0)
+                    ownRotationDegrees = ((((ownRotationDegrees * (-1)) - 180) * (-1)) + 180);
 
-                playerRotationDegrees += 180;
+                ownRotationDegrees += 180;
 
-                if (playerRotationDegrees < enemyRotationDegrees)
-                    rotationDifference = enemyRotationDegrees - playerRotationDegrees;
-                else if (enemyRotationDegrees < playerRotationDegrees)
-                    rotationDifference = playerRotationDegrees - enemyRotationDegrees;
+                if (ownRotationDegrees < playerRotationDegrees)
+                    rotationDifference = playerRotationDegrees - ownRotationDegrees;
+                else if (playerRotationDegrees < ownRotationDegrees)
+                    rotationDifference = ownRotationDegrees - playerRotationDegrees;
 
                 rotationDifference *= Math.Sign(rotationDifference);
 
