@@ -166,10 +166,10 @@ namespace Constant_Through_the_Ages
                     // orientations: mirrored across, mirrored down, or unchanged.
                     if (wait == mainGame.preferences.BodyDuration)
                     {
-                        int temp = mainGame.randomNumbers[0].Next(3);
-                        if (temp == 0)
+                        int flip = mainGame.randomNumbers[0].Next(3);
+                        if (flip == 0)
                             spriteEffects = SpriteEffects.FlipHorizontally;
-                        else if (temp == 1)
+                        else if (flip == 1)
                             spriteEffects = SpriteEffects.FlipVertically;
                     }
                     currentFrame = 7;
@@ -306,33 +306,33 @@ namespace Constant_Through_the_Ages
                 else//when it is mechine
                 {
                     //controlling the movement of the modern
-                    bool target = false;
-                    // target is true once the player character is dead, whatever its type; the
+                    bool playerDead = false;
+                    // playerDead is true once the player character is dead, whatever its type; the
                     // soldier then backs away instead of attacking.
                     if (mainGame.characterList[mainGame.playerIndex].characterType == CharacterType.ancient)
                     {
-                        AncientCharacter temp = mainGame.characterList[mainGame.playerIndex] as AncientCharacter;
-                        if (temp.health <= 0)
-                            target = true; 
+                        AncientCharacter player = mainGame.characterList[mainGame.playerIndex] as AncientCharacter;
+                        if (player.health <= 0)
+                            playerDead = true; 
                     }
                     else if (mainGame.characterList[mainGame.playerIndex].characterType == CharacterType.modern)
                     {
-                        ModernCharacter temp = mainGame.characterList[mainGame.playerIndex] as ModernCharacter;
-                        if (temp.health <= 0)
-                            target = true;
+                        ModernCharacter player = mainGame.characterList[mainGame.playerIndex] as ModernCharacter;
+                        if (player.health <= 0)
+                            playerDead = true;
                     }
                     else if (mainGame.characterList[mainGame.playerIndex].characterType == CharacterType.future)
                     {
-                        FutureCharacter temp = mainGame.characterList[mainGame.playerIndex] as FutureCharacter;
-                        if (temp.health <= 0)
-                            target = true;
+                        FutureCharacter player = mainGame.characterList[mainGame.playerIndex] as FutureCharacter;
+                        if (player.health <= 0)
+                            playerDead = true;
                     }
 
                     // The player is always at the screen centre, so this vector points from this
                     // soldier toward the player.
                     float xDif = (mainGame.graphics.PreferredBackBufferWidth / 2) - location.X;
                     float yDif = (mainGame.graphics.PreferredBackBufferHeight / 2) - location.Y;
-                    if (target == false)
+                    if (playerDead == false)
                     {
                         rotation = (float)Math.Atan2(yDif, xDif);
 
@@ -405,7 +405,7 @@ namespace Constant_Through_the_Ages
         /// </summary>
         public void Move(Direction direction, float speed)//speed = decimal form of precentage(0.6 = 60%)
         {
-            Vector2 xMove = new Vector2(0, 0), move = new Vector2(0, 0);
+            Vector2 movementAmount = new Vector2(0, 0), move = new Vector2(0, 0);
             float speedMult = 1f;
             if (isAI == false)
                 speedMult = mainGame.preferences.PlayerSpeed;
@@ -414,23 +414,23 @@ namespace Constant_Through_the_Ages
 
             if (direction == Direction.forward || direction == Direction.backward)
             {
-                xMove.X = (float)(2 * Math.Cos(rotation) * speed * speedMult);
-                xMove.Y = (float)(2 * Math.Sin(rotation) * speed * speedMult);
+                movementAmount.X = (float)(2 * Math.Cos(rotation) * speed * speedMult);
+                movementAmount.Y = (float)(2 * Math.Sin(rotation) * speed * speedMult);
                 if (direction == Direction.forward)
-                    move = xMove;
+                    move = movementAmount;
                 if (direction == Direction.backward)
-                    move = -xMove;
+                    move = -movementAmount;
             }
 
             if (direction == Direction.right || direction == Direction.left)
             {
                 // Sideways movement is the facing direction turned 90 degrees, so D steps to the
                 // right of where the soldier is looking.
-                xMove = Vector2.Transform(new Vector2(2, 0), Matrix.CreateRotationZ(rotation + MathHelper.ToRadians(90))); ;
+                movementAmount = Vector2.Transform(new Vector2(2, 0), Matrix.CreateRotationZ(rotation + MathHelper.ToRadians(90)));
                 if (direction == Direction.right)
-                    move = xMove * speed * speedMult;
+                    move = movementAmount * speed * speedMult;
                 if (direction == Direction.left)
-                    move = -xMove * speed * speedMult;
+                    move = -movementAmount * speed * speedMult;
             }
 
 
