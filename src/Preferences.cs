@@ -76,14 +76,14 @@ namespace Constant_Through_the_Ages
             try
             {
                 //Load the txt files saved
-                string[] directory = System.IO.File.ReadAllLines(mainGame.filePath + "/SavedFiles.txt");
+                string[] lines = System.IO.File.ReadAllLines(mainGame.filePath + "/SavedFiles.txt");
                 //Assign the txt files to the game variables
-                for (int i = 0; i < directory.Count(); i++)
+                for (int i = 0; i < lines.Count(); i++)
                 {
-                    savedFiles.Add(directory[i]);
+                    savedFiles.Add(lines[i]);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
         }
@@ -149,7 +149,7 @@ namespace Constant_Through_the_Ages
                 // were before the failed step.
                 System.IO.File.WriteAllLines(mainGame.filePath + "/SavedFiles.txt", savedFiles);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
         }
@@ -165,45 +165,45 @@ namespace Constant_Through_the_Ages
             // their new values, but AssignPreferences is then skipped.
             try
             {
-                string[] directory = System.IO.File.ReadAllLines(filePath + "/" + preferenceName + ".txt");
+                string[] lines = System.IO.File.ReadAllLines(filePath + "/" + preferenceName + ".txt");
 
                 // Any first line other than "ancient" or "future" falls back to modern.
-                if (directory[0] == "ancient")
+                if (lines[0] == "ancient")
                     PlayerType = CharacterType.ancient;
-                else if (directory[0] == "future")
+                else if (lines[0] == "future")
                     PlayerType = CharacterType.future;
                 else
                     PlayerType = CharacterType.modern;
 
-                ErasPercent[0] = Convert.ToInt32(directory[1]);
-                ErasPercent[1] = Convert.ToInt32(directory[2]);
-                ErasPercent[2] = Convert.ToInt32(directory[3]);
+                ErasPercent[0] = Convert.ToInt32(lines[1]);
+                ErasPercent[1] = Convert.ToInt32(lines[2]);
+                ErasPercent[2] = Convert.ToInt32(lines[3]);
 
-                TotalEnemies = Convert.ToInt32(directory[4]);
-                EnemiesAtOnce = Convert.ToInt32(directory[5]);
+                TotalEnemies = Convert.ToInt32(lines[4]);
+                EnemiesAtOnce = Convert.ToInt32(lines[5]);
 
-                PlayerAccuracy = Convert.ToInt32(directory[6]);
-                PlayerFiringSpeed = Convert.ToInt32(directory[7]);
-                PlayerHealth = Convert.ToInt32(directory[8]);
+                PlayerAccuracy = Convert.ToInt32(lines[6]);
+                PlayerFiringSpeed = Convert.ToInt32(lines[7]);
+                PlayerHealth = Convert.ToInt32(lines[8]);
                 // Float fields are read back through integer conversion, so only whole-number text
                 // loads here.
-                PlayerSpeed = Convert.ToInt32(directory[9]);
+                PlayerSpeed = Convert.ToInt32(lines[9]);
 
-                AncientSpeed = Convert.ToInt32(directory[10]);
-                ModernSpeed = Convert.ToInt32(directory[11]);
-                FutureSpeed = Convert.ToInt32(directory[12]);
+                AncientSpeed = Convert.ToInt32(lines[10]);
+                ModernSpeed = Convert.ToInt32(lines[11]);
+                FutureSpeed = Convert.ToInt32(lines[12]);
 
-                AncientHealth = Convert.ToInt32(directory[13]);
-                ModernHealth = Convert.ToInt32(directory[14]);
-                FutureHealth = Convert.ToInt32(directory[15]);
+                AncientHealth = Convert.ToInt32(lines[13]);
+                ModernHealth = Convert.ToInt32(lines[14]);
+                FutureHealth = Convert.ToInt32(lines[15]);
 
-                EnemyAccuracy = Convert.ToInt32(directory[16]);
-                BodyDuration = Convert.ToInt32(directory[17]);
+                EnemyAccuracy = Convert.ToInt32(lines[16]);
+                BodyDuration = Convert.ToInt32(lines[17]);
                 
                 //Assign the preferences to the game class
                 mainGame.AssignPreferences(this);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
         }
