@@ -1461,18 +1461,17 @@ namespace Constant_Through_the_Ages
                 }
                 else if (this.gameState == GameState.save || this.gameState == GameState.load)
                 {
-                    // Despite the names, tempPath colours the name line and tempFile the path
-                    // line, so the field being typed is the one drawn in crimson.
-                    Color tempFile = Color.Black;
-                    Color tempPath = Color.Black;
+                    // The field being typed is the one drawn in crimson.
+                    Color nameColor = Color.Black;
+                    Color pathColor = Color.Black;
 
                     if (this.typing == Typing.fileName)
                     {
-                        tempPath = Color.Crimson;
+                        nameColor = Color.Crimson;
                     }
                     else if (this.typing == Typing.filePath)
                     {
-                        tempFile = Color.Crimson;
+                        pathColor = Color.Crimson;
                     }
 
                     this.spriteBatch.Begin();
@@ -1481,13 +1480,13 @@ namespace Constant_Through_the_Ages
                         (this.Content.Load<SpriteFont>("RegularText"),
                         "Name of Save: " + this.fileName,
                         new Vector2(100, 320),
-                        tempPath);
+                        nameColor);
 
                     this.spriteBatch.DrawString
                         (this.Content.Load<SpriteFont>("RegularText"),
                          "File Path: " + this.filePath,
                          new Vector2(100, 370),
-                         tempFile);
+                         pathColor);
 
                     if (this.gameState == GameState.save)
                     {
