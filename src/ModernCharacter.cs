@@ -307,8 +307,8 @@ namespace Constant_Through_the_Ages
                 {
                     //controlling the movement of the modern
                     bool playerDead = false;
-                    // playerDead is true once the player character is dead, whatever its type; the
-                    // soldier then backs away instead of attacking.
+                    // Once the player character is dead, whatever its type, the soldier backs away
+                    // instead of attacking.
                     if (mainGame.characterList[mainGame.playerIndex].characterType == CharacterType.ancient)
                     {
                         AncientCharacter player = mainGame.characterList[mainGame.playerIndex] as AncientCharacter;
