@@ -335,47 +335,47 @@ namespace Constant_Through_the_Ages
                     {
                         if (this.typing != Typing.none)
                         {
-                            string temp = string.Empty;
+                            string text = string.Empty;
 
                             if (this.typing == Typing.fileName)
                             {
-                                temp = this.fileName;
+                                text = this.fileName;
                             }
                             else if (this.typing == Typing.filePath)
                             {
-                                temp = this.filePath;
+                                text = this.filePath;
                             }
 
                             // The file name is limited to 40 characters, the file path has no
                             // limit, and Backspace is allowed at any length.
-                            if (this.typing == Typing.filePath || (this.typing == Typing.fileName && temp.Length < 40)
+                            if (this.typing == Typing.filePath || (this.typing == Typing.fileName && text.Length < 40)
                                 || this.ReturnLetterTyped(Keyboard.GetState()) == "Back")
                             {
                                 if (this.ReturnLetterTyped(Keyboard.GetState()) != "Back")
                                 {
-                                    temp += this.ReturnLetterTyped(Keyboard.GetState());
+                                    text += this.ReturnLetterTyped(Keyboard.GetState());
                                 }
                                 else
                                 {
                                     // This rebuilds the string without its last character. On an
                                     // empty string the loop runs zero times and the string stays
                                     // empty.
-                                    List<char> chars = temp.ToList<char>();
-                                    temp = string.Empty;
+                                    List<char> chars = text.ToList<char>();
+                                    text = string.Empty;
 
                                     for (int i = 0; i < chars.Count() - 1; i++)
                                     {
-                                        temp += chars[i];
+                                        text += chars[i];
                                     }
                                 }
 
                                 if (this.typing == Typing.fileName)
                                 {
-                                    this.fileName = temp;
+                                    this.fileName = text;
                                 }
                                 else if (this.typing == Typing.filePath)
                                 {
-                                    this.filePath = temp;
+                                    this.filePath = text;
                                 }
                             }
                         }
@@ -1083,281 +1083,281 @@ namespace Constant_Through_the_Ages
                 shift = true;
             }
             
-            string temp = string.Empty;
+            string letter = string.Empty;
             if (state.IsKeyDown(Keys.A) && shift)
             {
-                temp = "A";
+                letter = "A";
             }
             else if (state.IsKeyDown(Keys.B) && shift)
             {
-                temp = "B";
+                letter = "B";
             }
             else if (state.IsKeyDown(Keys.C) && shift)
             {
-                temp = "C";
+                letter = "C";
             }
             else if (state.IsKeyDown(Keys.D) && shift)
             {
-                temp = "D";
+                letter = "D";
             }
             else if (state.IsKeyDown(Keys.E) && shift)
             {
-                temp = "E";
+                letter = "E";
             }
             else if (state.IsKeyDown(Keys.F) && shift)
             {
-                temp = "F";
+                letter = "F";
             }
             else if (state.IsKeyDown(Keys.G) && shift)
             {
-                temp = "G";
+                letter = "G";
             }
             else if (state.IsKeyDown(Keys.H) && shift)
             {
-                temp = "H";
+                letter = "H";
             }
             else if (state.IsKeyDown(Keys.I) && shift)
             {
-                temp = "I";
+                letter = "I";
             }
             else if (state.IsKeyDown(Keys.J) && shift)
             {
-                temp = "J";
+                letter = "J";
             }
             else if (state.IsKeyDown(Keys.K) && shift)
             {
-                temp = "K";
+                letter = "K";
             }
             else if (state.IsKeyDown(Keys.L) && shift)
             {
-                temp = "L";
+                letter = "L";
             }
             else if (state.IsKeyDown(Keys.M) && shift)
             {
-                temp = "M";
+                letter = "M";
             }
             else if (state.IsKeyDown(Keys.N) && shift)
             {
-                temp = "N";
+                letter = "N";
             }
             else if (state.IsKeyDown(Keys.O) && shift)
             {
-                temp = "O";
+                letter = "O";
             }
             else if (state.IsKeyDown(Keys.P) && shift)
             {
-                temp = "P";
+                letter = "P";
             }
             else if (state.IsKeyDown(Keys.Q) && shift)
             {
-                temp = "Q";
+                letter = "Q";
             }
             else if (state.IsKeyDown(Keys.R) && shift)
             {
-                temp = "R";
+                letter = "R";
             }
             else if (state.IsKeyDown(Keys.S) && shift)
             {
-                temp = "S";
+                letter = "S";
             }
             else if (state.IsKeyDown(Keys.T) && shift)
             {
-                temp = "T";
+                letter = "T";
             }
             else if (state.IsKeyDown(Keys.U) && shift)
             {
-                temp = "U";
+                letter = "U";
             }
             else if (state.IsKeyDown(Keys.V) && shift)
             {
-                temp = "V";
+                letter = "V";
             }
             else if (state.IsKeyDown(Keys.W) && shift)
             {
-                temp = "W";
+                letter = "W";
             }
             else if (state.IsKeyDown(Keys.X) && shift)
             {
-                temp = "X";
+                letter = "X";
             }
             else if (state.IsKeyDown(Keys.Y) && shift)
             {
-                temp = "Y";
+                letter = "Y";
             }
             else if (state.IsKeyDown(Keys.Z) && shift)
             {
-                temp = "Z";
+                letter = "Z";
             }
             else if (state.IsKeyDown(Keys.A))
             {
-                temp = "a";
+                letter = "a";
             }
             else if (state.IsKeyDown(Keys.B))
             {
-                temp = "b";
+                letter = "b";
             }
             else if (state.IsKeyDown(Keys.C))
             {
-                temp = "c";
+                letter = "c";
             }
             else if (state.IsKeyDown(Keys.D))
             {
-                temp = "d";
+                letter = "d";
             }
             else if (state.IsKeyDown(Keys.E))
             {
-                temp = "e";
+                letter = "e";
             }
             else if (state.IsKeyDown(Keys.F))
             {
-                temp = "f";
+                letter = "f";
             }
             else if (state.IsKeyDown(Keys.G))
             {
-                temp = "g";
+                letter = "g";
             }
             else if (state.IsKeyDown(Keys.H))
             {
-                temp = "h";
+                letter = "h";
             }
             else if (state.IsKeyDown(Keys.I))
             {
-                temp = "i";
+                letter = "i";
             }
             else if (state.IsKeyDown(Keys.J))
             {
-                temp = "j";
+                letter = "j";
             }
             else if (state.IsKeyDown(Keys.K))
             {
-                temp = "k";
+                letter = "k";
             }
             else if (state.IsKeyDown(Keys.L))
             {
-                temp = "l";
+                letter = "l";
             }
             else if (state.IsKeyDown(Keys.M))
             {
-                temp = "m";
+                letter = "m";
             }
             else if (state.IsKeyDown(Keys.N))
             {
-                temp = "n";
+                letter = "n";
             }
             else if (state.IsKeyDown(Keys.O))
             {
-                temp = "o";
+                letter = "o";
             }
             else if (state.IsKeyDown(Keys.P))
             {
-                temp = "p";
+                letter = "p";
             }
             else if (state.IsKeyDown(Keys.Q))
             {
-                temp = "q";
+                letter = "q";
             }
             else if (state.IsKeyDown(Keys.R))
             {
-                temp = "r";
+                letter = "r";
             }
             else if (state.IsKeyDown(Keys.S))
             {
-                temp = "s";
+                letter = "s";
             }
             else if (state.IsKeyDown(Keys.T))
             {
-                temp = "t";
+                letter = "t";
             }
             else if (state.IsKeyDown(Keys.U))
             {
-                temp = "u";
+                letter = "u";
             }
             else if (state.IsKeyDown(Keys.V))
             {
-                temp = "v";
+                letter = "v";
             }
             else if (state.IsKeyDown(Keys.W))
             {
-                temp = "w";
+                letter = "w";
             }
             else if (state.IsKeyDown(Keys.X))
             {
-                temp = "x";
+                letter = "x";
             }
             else if (state.IsKeyDown(Keys.Y))
             {
-                temp = "y";
+                letter = "y";
             }
             else if (state.IsKeyDown(Keys.Z))
             {
-                temp = "z";
+                letter = "z";
             }
             else if (state.IsKeyDown(Keys.NumPad0) || state.IsKeyDown(Keys.D0))
             {
-                temp = "0";
+                letter = "0";
             }
             else if (state.IsKeyDown(Keys.NumPad1) || state.IsKeyDown(Keys.D1))
             {
-                temp = "1";
+                letter = "1";
             }
             else if (state.IsKeyDown(Keys.NumPad2) || state.IsKeyDown(Keys.D2))
             {
-                temp = "2";
+                letter = "2";
             }
             else if (state.IsKeyDown(Keys.NumPad3) || state.IsKeyDown(Keys.D3))
             {
-                temp = "3";
+                letter = "3";
             }
             else if (state.IsKeyDown(Keys.NumPad4) || state.IsKeyDown(Keys.D4))
             {
-                temp = "4";
+                letter = "4";
             }
             else if (state.IsKeyDown(Keys.NumPad5) || state.IsKeyDown(Keys.D5))
             {
-                temp = "5";
+                letter = "5";
             }
             else if (state.IsKeyDown(Keys.NumPad6) || state.IsKeyDown(Keys.D6))
             {
-                temp = "6";
+                letter = "6";
             }
             else if (state.IsKeyDown(Keys.NumPad7) || state.IsKeyDown(Keys.D7))
             {
-                temp = "7";
+                letter = "7";
             }
             else if (state.IsKeyDown(Keys.NumPad8) || state.IsKeyDown(Keys.D8))
             {
-                temp = "8";
+                letter = "8";
             }
             else if (state.IsKeyDown(Keys.NumPad9) || state.IsKeyDown(Keys.D9))
             {
-                temp = "9";
+                letter = "9";
             }
             else if (state.IsKeyDown(Keys.OemQuestion))
             {
-                temp = "/";
+                letter = "/";
             }
             else if (state.IsKeyDown(Keys.OemSemicolon))
             {
-                temp = ":";
+                letter = ":";
             }
             else if (state.IsKeyDown(Keys.Back))
             {
-                temp = "Back";
+                letter = "Back";
             }
             else if (state.IsKeyDown(Keys.OemMinus) && shift)
             {
-                temp = "_";
+                letter = "_";
             }
             else if (state.IsKeyDown(Keys.OemMinus))
             {
-                temp = "-";
+                letter = "-";
             }
             else
             {
-                temp = " ";
+                letter = " ";
             }
             
-            return temp;
+            return letter;
         }
 
         /// <summary>
@@ -1518,18 +1518,18 @@ namespace Constant_Through_the_Ages
                         // Rows start at y 80 and are 30 pixels apart.
                         for (int i = 0; i < files.Count(); i++)
                         {
-                            Color temp = Color.Black;
+                            Color rowColor = Color.Black;
 
                             if (this.saveFileSelected == i)
                             {
-                                temp = Color.Crimson;
+                                rowColor = Color.Crimson;
                             }
 
                             this.spriteBatch.DrawString
                                 (this.Content.Load<SpriteFont>("RegularText"),
                                  files[i],
                                  new Vector2(10, 80 + (30 * i)),
-                                 temp);
+                                 rowColor);
                         }
                     }
 
